@@ -27,15 +27,19 @@ namespace PlatformerPrototype
 				return;
 			}
 			
-			long seconds = ms / 1000;			
-			// Hundredths of a second: 12345 ms gives 12 seconds and remainder 34, shown as
-			// "12:34".
-			long remainder = ((ms - seconds*1000)/10);						
 			// A time equal to the par time is always shown red, overriding the given colour.
 			if (ms==GameState.parTimes[level]) {
 				v = red;
 			}
-			AppMain.th.drawCenter(""+seconds+":"+(remainder<10?"0":"")+remainder, (int)x, (int)y, v, AppMain.scene);
+			AppMain.th.drawCenter(timeString(ms), (int)x, (int)y, v, AppMain.scene);
+		}
+		
+		public static string timeString(long ms){
+			long seconds = ms / 1000;			
+			// Hundredths of a second: 12345 ms gives 12 seconds and remainder 34, shown as
+			// "12:34".
+			long remainder = ((ms - seconds*1000)/10);						
+			return ""+seconds+":"+(remainder<10?"0":"")+remainder;
 		}
 		#region Renderer implementation
 		public void draw (Entity e, World w)

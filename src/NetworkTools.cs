@@ -33,7 +33,9 @@ namespace PlatformerPrototype
 			listener = new UdpClient(port);
 			listener.EnableBroadcast = true;
 			groupEP = new IPEndPoint(IPAddress.Any, port);
-			broad = new IPEndPoint(IPAddress.Broadcast, port);
+			// GHOST_ADDRESS names the ghost's address; unset, packets are broadcast.
+			string to = Environment.GetEnvironmentVariable("GHOST_ADDRESS");
+			broad = new IPEndPoint(to == null ? IPAddress.Broadcast : IPAddress.Parse(to), port);
 		}
 		
 		/// <summary>
