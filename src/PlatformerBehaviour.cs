@@ -134,17 +134,19 @@ namespace PlatformerPrototype
 				AppMain.pop.Play();
 			}
 
-			// The hook tip probes up to 32 diagonal pixels per tick toward the up-forward corner.
+			// The hook tip probes up to 32 diagonal pixels per tick toward the up-forward corner,
+			// forward being the way the player faces.
 			// It gives up past 288 pixels and attaches at the first solid point. Very short ropes
 			// are lengthened to 96.
 			if (e.hookFired && !e.hookOn) {
 				int line = 32;
 				for (int i = 0; i < line; i++) {
-					e.alen = new Sce.PlayStation.Core.Vector2 (e.x, e.y).Distance (new Sce.PlayStation.Core.Vector2 (e.hookx + i, e.hooky - i));
+					int f = e.faceLeft ? -i : i;
+					e.alen = new Sce.PlayStation.Core.Vector2 (e.x, e.y).Distance (new Sce.PlayStation.Core.Vector2 (e.hookx + f, e.hooky - i));
 					if (e.alen > 288) {
 						e.hookFired = false;
-					} else if (isSolid (e.hookx + i, e.hooky - i, w)) {
-						e.hookx += i;
+					} else if (isSolid (e.hookx + f, e.hooky - i, w)) {
+						e.hookx += f;
 						e.hooky -= i;
 						e.hookOn = true;
 						AppMain.hit.Play();

@@ -48,8 +48,8 @@ namespace PlatformerPrototype
 				// Probes one tile below the top edge, so the tile just under the block is what it
 				// lands on.
 				if(isSolid(e.x,e.y+16,w)){
-					// Snaps back to a tile boundary: e.y of 37 becomes 37-(16-5) = 26.
-					e.y-=16-e.y%16;
+					// Snaps back to a tile boundary: e.y of 37 becomes 37-5 = 32.
+					e.y-=e.y%16;
 					falling=false;
 					rising=true;
 					AppMain.hardland.Play();

@@ -17,14 +17,12 @@ namespace PlatformerPrototype
 		int trackTime = 150;
 		public bool offset = false;
 
-		/// <summary>
-		/// The track argument is ignored here, so this keeps the default of 150.
-		/// </summary>
 		public TrackBehaviour (float x, float y, int track) : base()
 		{
 			cb = null;
 			ttx = x;
 			tty = y;
+			trackTime = track;
 		}
 
 		public TrackBehaviour (Entity e, int track) : base()

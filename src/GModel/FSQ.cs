@@ -35,13 +35,12 @@ namespace GModel
             0,AppMain.offscreenHeight,0,
             AppMain.offscreenWidth,AppMain.offscreenHeight,0
             };
-            // These UVs run round the edge of the quad, while the positions are in strip order, so
-            // the last two corners get swapped UVs.
+            // The UVs follow the positions in strip order.
             float[] t = new float[]{
            0,0,
             1,0,
-            1,1,
-            0,1};
+            0,1,
+            1,1};
             // The four corners make two triangles as a strip; a new buffer is created each draw.
             this.vbuffer = new VertexBuffer(4, VertexFormat.Float3, VertexFormat.Float2);
 
