@@ -46,7 +46,6 @@ namespace Sce.PlayStation.Core.Audio
 	public class SoundPlayer
 	{
 		public float Pan;
-		public float Volume = 1f;
 
 		public void Play() {
 		}

@@ -6,7 +6,7 @@ using Sce.PlayStation.Core.Input;
 
 namespace Sce.PlayStation.Core.Environment
 {
-	public enum TextInputMode { Normal, Url }
+	public enum TextInputMode { Url }
 
 	public enum CommonDialogState { None, Running, Finished }
 

@@ -19,10 +19,6 @@ namespace Sce.PlayStation.HighLevel.GameEngine2D
 			Children.Add(child);
 		}
 
-		public void AddChild(Node child) {
-			Children.Add(child);
-		}
-
 		public void RemoveAllChildren(bool cleanup) {
 			Children.Clear();
 		}

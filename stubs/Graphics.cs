@@ -5,7 +5,7 @@ using System.IO;
 
 namespace Sce.PlayStation.Core.Graphics
 {
-	public enum ClearMask { Color = 1, Depth = 2 }
+	public enum ClearMask { Depth = 2 }
 
 	public enum EnableMode { Blend }
 
@@ -13,7 +13,7 @@ namespace Sce.PlayStation.Core.Graphics
 
 	public enum VertexFormat { Float2 = 2, Float3 = 3, Float4 = 4 }
 
-	public enum TextureFilterMode { Disabled, Linear }
+	public enum TextureFilterMode { Disabled }
 
 	internal static class Files
 	{

@@ -3,7 +3,7 @@ namespace Sce.PlayStation.Core.Imaging
 {
 	public enum FontAlias { System }
 
-	public enum FontStyle { Regular, Bold }
+	public enum FontStyle { Bold }
 
 	public class Font
 	{

@@ -7,8 +7,6 @@ namespace PlatformerPrototype.Tests
 {
 	public class ControlTests
 	{
-		static Entity player { get { return AppMain.player; } }
-
 		[Fact]
 		public void RunsUpToTopSpeedStopsAtWallsAndStaysOnTheFloor()
 		{

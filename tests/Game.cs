@@ -16,6 +16,8 @@ namespace PlatformerPrototype.Tests
 	/// </summary>
 	static class Game
 	{
+		public static Entity player { get { return AppMain.player; } }
+
 		/// <summary>
 		/// Starts the program afresh, from no save unless keepSave.
 		/// </summary>

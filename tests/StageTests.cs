@@ -9,8 +9,6 @@ namespace PlatformerPrototype.Tests
 {
 	public class StageTests
 	{
-		static Entity player { get { return AppMain.player; } }
-
 		[Fact]
 		public void ADoorShowsItsTimesAndBadgesAndTriangleEntersItsStage()
 		{
