@@ -120,18 +120,17 @@ namespace PlatformerPrototype.Tests
 			Assert.Subset(values, new HashSet<int> { 1, 3, 4, 5, 6 });
 		}
 
-		[Theory]
-		[InlineData(4, typeof(HeadBossCoreBehaviour))]
-		[InlineData(8, typeof(HeadBossOneCoreBehaviour))]
-		[InlineData(12, typeof(HeadBossMegaCoreBehaviour))]
-		[InlineData(16, typeof(HeadBossFinalCoreBehaviour))]
-		public void BossStagesHoldTheirBoss(int level, Type boss)
+		[Fact]
+		public void BossStagesHoldTheirBosses()
 		{
 			var w = Start();
-			w.loadLevel(level);
-			Play(N(1));
-			Assert.Contains(w.boss.mind, b => b.GetType() == boss);
-			Assert.Contains(w.boss, w.guys);
+			var bosses = new[] { typeof(HeadBossCoreBehaviour), typeof(HeadBossOneCoreBehaviour), typeof(HeadBossMegaCoreBehaviour), typeof(HeadBossFinalCoreBehaviour) };
+			for (int i = 0; i < 4; i++) {
+				w.loadLevel(4 * i + 4);
+				Play(N(1));
+				Assert.Contains(w.boss.mind, b => b.GetType() == bosses[i]);
+				Assert.Contains(w.boss, w.guys);
+			}
 		}
 
 		[Fact]
