@@ -426,15 +426,12 @@ namespace PlatformerPrototype {
 						else e.addBehaviour(id == 19 ? new CrumbleBlockBehaviour() : new CrumbleBlockBehaviour(true));
 						w.canBeStoodOn.Add(e);
 					} else if (id <= 25) {
-						e = make(32, 16, x, y, 8, 10, 1);
+						// The credits door is a door's size; the pads and the sign are flat.
+						e = id == 24 ? make(64, 64, x, y, 4, 3, 2) : make(32, 16, x, y, 8, 10, 1);
 						e.addRenderer(new AnimatedSpriteRenderer());
 						if (id == 21) e.addBehaviour(new JumpPadBehaviour());
 						if (id == 22 || id == 23) e.addBehaviour(new JumpPadBehaviour(id == 22));
-						if (id == 24) {
-							e = make(64, 64, x, y, 4, 3, 2);
-							e.addRenderer(new AnimatedSpriteRenderer());
-							e.addBehaviour(new OpensCreditsBehaviour());
-						}
+						if (id == 24) e.addBehaviour(new OpensCreditsBehaviour());
 						if (id == 25) e.addBehaviour(new PeaceOutBehaviour());
 						w.inert.Add(e);
 					} else {
