@@ -17,6 +17,7 @@ namespace PlatformerPrototype
 		#region Behaviour implementation
 		public void Perform (Entity e, World w, List<Behaviour> lbr, List<Entity> ler)
 		{
+			e.y -= e.h / 2;
 			e.h = 0;
 			// Grows the beam 8 per step, up to 400 steps; the beam stays its grown length if
 			// nothing solid is hit.

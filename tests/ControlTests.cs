@@ -136,5 +136,19 @@ namespace PlatformerPrototype.Tests
 			Play(N(40));
 			Assert.Equal(15 * 16 - 16, thwomp.y);
 		}
+
+		[Fact]
+		public void TheFixedLaserSpansFromItsMarkToTheFloorAndKills()
+		{
+			var w = Start();
+			Enter(12);
+			var laser = With<LazerPermBehaviour>(w.guys);
+			player.x = laser.x;
+			Play(N(2));
+			Assert.Equal(3, w.gameState.lives);
+			Play(N(300));
+			Assert.Equal(10 * 16, laser.y - laser.h / 2);
+			Assert.Equal(15 * 16, laser.y + laser.h / 2);
+		}
 	}
 }
