@@ -74,6 +74,19 @@ namespace PlatformerPrototype.Tests
 		}
 
 		[Fact]
+		public void NothingHurtsThePlayerWhileTheCountdownHoldsHim()
+		{
+			var w = Start();
+			var hurt = new List<int>();
+			for (int level = 1; level <= 20; level++) {
+				Enter(level);
+				if (w.gameState.lives < 4)
+					hurt.Add(level);
+			}
+			Assert.Empty(hurt);
+		}
+
+		[Fact]
 		public void BulletsHurtAndKillAnEnemyFromTheStageMap()
 		{
 			var w = Start();
