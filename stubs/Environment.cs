@@ -42,7 +42,7 @@ namespace Sce.PlayStation.Core.Environment
 		internal static void Mount() {
 			var link = new DirectoryInfo("/Application");
 			if (link.LinkTarget != null)
-				link.Delete();
+				File.Delete(link.FullName);
 			if (!link.Exists)
 				Directory.CreateSymbolicLink("/Application", AppContext.BaseDirectory);
 			Directory.CreateDirectory("/Documents");
