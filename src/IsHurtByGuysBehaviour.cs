@@ -91,6 +91,7 @@ namespace PlatformerPrototype
 						w.gameState.lives--;
 	                   
 						e.collected = true;
+						break;
 					}
 				}
 			}

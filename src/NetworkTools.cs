@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Collections.Generic;
 
 using System.Net;
 using System.Net.Sockets;
@@ -19,7 +20,7 @@ namespace PlatformerPrototype
 		
 		uint localId;
 		uint local_high;
-		uint high;
+		Dictionary<uint, uint> high;
 		
 		/// <summary>
 		/// TickCount as id lets receivers drop their own broadcasts; two machines starting on the
@@ -27,7 +28,7 @@ namespace PlatformerPrototype
 		/// </summary>
 		public NetworkTools ()
 		{
-			high = 0;
+			high = new Dictionary<uint, uint>();
 			local_high = 0;
 			localId = (uint)Environment.TickCount;
 			listener = new UdpClient(port);
@@ -103,16 +104,18 @@ namespace PlatformerPrototype
 				
 				uint count = br.ReadUInt32(); //PACKAGE ID
 				
-				// high is shared across all senders, so with two remote peers the one with the
-				// lower counter is discarded.
-				if (count <= high){  //OLD PACKAGE
+				// Each sender has its own high, so a peer that starts again under a new id, or a
+				// second peer, is not held to another's counter.
+				uint last;
+				high.TryGetValue(send_id, out last);
+				if (count <= last){  //OLD PACKAGE
 					Console.WriteLine("REMOTE HIGH");
 					continue;
 				}
 				
-				// high moves forward before the trailing magic is checked, so a packet failing
-				// that check still advances it.
-				high = count;
+				// The sender's high moves forward before the trailing magic is checked, so a packet
+				// failing that check still advances it.
+				high[send_id] = count;
 				
 				float ghost_x = (float)br.ReadSingle();
 				float ghost_y = (float)br.ReadSingle();

@@ -78,6 +78,13 @@ namespace Sce.PlayStation.Core.Graphics
 			if (data.Length != count * (int)formats[stream])
 				throw new ArgumentException("vertex stream " + stream + " has " + data.Length + " floats for " + count + " vertices");
 		}
+
+		/// <summary>
+		/// Frees the vertices; a freed buffer has none to draw.
+		/// </summary>
+		public void Dispose() {
+			count = 0;
+		}
 	}
 
 	public class GraphicsContext

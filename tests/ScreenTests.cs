@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
@@ -48,6 +49,25 @@ namespace PlatformerPrototype.Tests
 			Assert.True(shook);
 		}
 
+		[Fact]
+		public void AModelReadsDecimalPointsWhateverTheLocale()
+		{
+			Start();
+			string dir = "/Application/mods/half";
+			Directory.CreateDirectory(dir);
+			File.WriteAllText(dir + "/half.obj", "v 0.5 0 0\nv 1.5 0 0\nv 0 0.5 0\nvt 0.5 0\nvt 1 0\nvt 0 1\nvn 0 0 1\nf 1/1/1 2/2/1 3/3/1\n");
+			File.WriteAllBytes(dir + "/half.png", new byte[0]);
+			File.WriteAllBytes(dir + "/half_g.png", new byte[0]);
+			var culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+			try {
+				new GModel.Model("half");
+			} finally {
+				CultureInfo.CurrentCulture = culture;
+				Directory.Delete(dir, true);
+			}
+		}
+
 		static int count = 1000;
 
 		static byte[] Packet(uint magic, uint id, uint counter, float x, float y, float xv, float yv)
@@ -93,6 +113,11 @@ namespace PlatformerPrototype.Tests
 			Assert.Contains("REMOTE HIGH", shown);
 			Assert.Contains("LOCAL ID", shown);
 			Assert.Equal(310, w.ghost_x);
+
+			// Another player, or this one started again under a new id, counts from his own start.
+			Send(Packet(0xbeef, 8, 5, 200, 100, 0, 0));
+			Play(N(1));
+			Assert.Equal(200, w.ghost_x);
 		}
 	}
 }

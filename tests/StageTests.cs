@@ -189,6 +189,19 @@ namespace PlatformerPrototype.Tests
 		}
 
 		[Fact]
+		public void TwoGuysTouchingThePlayerAtOnceCostOneLife()
+		{
+			var w = Start();
+			Enter(3);
+			foreach (var guy in w.guys.Where(e => e.mind.Any(b => b is PlatformCrawlerBehaviour)).Take(2)) {
+				guy.x = player.x;
+				guy.y = player.y;
+			}
+			Play(N(1));
+			Assert.Equal(3, w.gameState.lives);
+		}
+
+		[Fact]
 		public void FallingOffTheMapCostsALifeAndRespawnsAtTheLastCart()
 		{
 			var w = Start();

@@ -41,7 +41,10 @@ namespace GModel
             1,0,
             0,1,
             1,1};
-            // The four corners make two triangles as a strip; a new buffer is created each draw.
+            // The four corners make two triangles as a strip; a new buffer is created each draw and
+            // the last one freed.
+            if (this.vbuffer != null)
+                this.vbuffer.Dispose();
             this.vbuffer = new VertexBuffer(4, VertexFormat.Float3, VertexFormat.Float2);
 
             vbuffer.SetVertices(0, p);

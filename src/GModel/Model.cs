@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Collections.Generic;
+using System.Globalization;
 
 using Sce.PlayStation.Core;
 using Sce.PlayStation.Core.Graphics;
@@ -41,7 +42,7 @@ namespace GModel
             // Both the model folder and the file are named after the model, as
             // /Application/mods/<model>/<model>.obj.
             FileStream stream = File.OpenRead("/Application/mods/" + model + "/" + model + ".obj");
-            StreamReader reader = new StreamReader(stream);
+            using StreamReader reader = new StreamReader(stream);
             while (!reader.EndOfStream)
             {
                 string line = reader.ReadLine();
@@ -52,7 +53,7 @@ namespace GModel
                     // fields that fail to parse.
                     line = line.Substring(2);
                     string[] coords = line.Split(' ');
-                    float x = (float)double.Parse(coords[0]);float y = (float)double.Parse(coords[1]);float z = (float)double.Parse(coords[2]);
+                    float x = (float)double.Parse(coords[0], CultureInfo.InvariantCulture);float y = (float)double.Parse(coords[1], CultureInfo.InvariantCulture);float z = (float)double.Parse(coords[2], CultureInfo.InvariantCulture);
                     p.Add(new float[3]{ x,y,z});
                 }
                 //tex
@@ -60,7 +61,7 @@ namespace GModel
                 {
                     line = line.Substring(3);
                     string[] coords = line.Split(' ');
-                    float u = (float)double.Parse(coords[0]);float vv = (float)double.Parse(coords[1]);
+                    float u = (float)double.Parse(coords[0], CultureInfo.InvariantCulture);float vv = (float)double.Parse(coords[1], CultureInfo.InvariantCulture);
                     t.Add(new float[2] { u, vv });
                 }
                 //normals
@@ -68,7 +69,7 @@ namespace GModel
                 {
                     line = line.Substring(3);
                     string[] coords = line.Split(' ');
-                    float x = (float)double.Parse(coords[0]);float y = (float)double.Parse(coords[1]);float z = (float)double.Parse(coords[2]);
+                    float x = (float)double.Parse(coords[0], CultureInfo.InvariantCulture);float y = (float)double.Parse(coords[1], CultureInfo.InvariantCulture);float z = (float)double.Parse(coords[2], CultureInfo.InvariantCulture);
                     n.Add(new float[3] { x, y, z });
                 }
                 //faces

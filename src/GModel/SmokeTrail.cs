@@ -71,7 +71,8 @@ namespace GModel
 			}
             // The last point's four texture values are set to zero.
             texs[texs.Count-4]=0;texs[texs.Count-3]=0;texs[texs.Count-2]=0;texs[texs.Count-1]=0;
-			// Each point gives two vertices, so the vertex count is t*2.
+			// Each point gives two vertices, so the vertex count is t*2; the last draw's buffer is freed.
+			if(this.vbuffer!=null)this.vbuffer.Dispose();
 			this.vbuffer = new VertexBuffer(t*2, VertexFormat.Float3, VertexFormat.Float2);
 			vbuffer.SetVertices(0, list.ToArray());
 			vbuffer.SetVertices(1, texs.ToArray());
