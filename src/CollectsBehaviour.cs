@@ -59,7 +59,7 @@ namespace PlatformerPrototype
 						// Collecting every page opens the exit door.
 						if (w.sdCollected == w.sdCount) {
 							//do the finish action
-							w.faceAppear (w.player, I18N.getString(3), w.currentLevelNumber == -2);
+							w.faceAppear (w.player, I18N.getString(I18N.GET_ALL_CARTS), w.currentLevelNumber == -2);
 							AppMain.door.Play();
 
 							w.exitDoor ();
@@ -75,7 +75,7 @@ namespace PlatformerPrototype
 						w.baloonCollected++;
 						if (w.baloonCollected == w.baloonCount) {
 							//do the finish action
-							w.faceAppear (w.player, I18N.getString(4), w.currentLevelNumber == -2);
+							w.faceAppear (w.player, I18N.getString(I18N.GET_ALL_PAGES), w.currentLevelNumber == -2);
 						}
 						AppMain.gulp.Play ();
 						break;

@@ -149,11 +149,11 @@ namespace PlatformerPrototype {
                 // On stage select (-1), the first message shows until level slot 0 is marked
                 // completed; after that one of 20 messages, 13 to 32, is picked at random.
                 if (currentLevelNumber == -1 && !gameState.levelData[0, GameState.HAS_COMPLETED]) {
-                    faceAppear(player, I18N.getString(12), false);
+                    faceAppear(player, I18N.getString(I18N.HUB_FIRST_TIME), false);
                 } else if (currentLevelNumber == -1){
                     // r.Next(20) gives 0..19, so the string index is 13..32 inclusive.
-                    faceAppear(player, I18N.getString(13 + r.Next(20)), false);
-                } else if (currentLevelNumber == 1) faceAppear(player, I18N.getString(33), false);
+                    faceAppear(player, I18N.getString(I18N.HUB_WISE_CRACK + r.Next(20)), false);
+                } else if (currentLevelNumber == 1) faceAppear(player, I18N.getString(I18N.TUTORIAL), false);
                 levelTimer = new Stopwatch();
                 levelTimer.Start();
                 // Numbered stages start frozen with a countdown; stage select and other values at
@@ -539,7 +539,7 @@ namespace PlatformerPrototype {
             gun.tilex = 8;
             gun.frameMax = 1;
             gun.invunerable = 30;
-            gun.collectValue = 2;
+            gun.collectValue = CollectsBehaviour.COLLECT_CRACKED_HEART;
             gun.addBehaviour(new BounceBehaviour(32));
             gun.addRenderer(new AnimatedSpriteRenderer());
             gun.addBehaviour(new TimeOutBehvaiour(300));
@@ -557,7 +557,7 @@ namespace PlatformerPrototype {
             gun.tiley = 9;
             gun.tilex = 0;
             gun.frameMax = 4;
-            gun.collectValue = 6;
+            gun.collectValue = CollectsBehaviour.COLLECT_GUN;
             gun.addBehaviour(new BounceBehaviour(32));
             gun.addRenderer(new AnimatedSpriteRenderer());
             gun.addBehaviour(new TimeOutBehvaiour(300));
