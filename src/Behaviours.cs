@@ -201,10 +201,9 @@ namespace PlatformerPrototype
 						// only when every sd item was collected.
 						if(w.currentLevelNumber<21){
 						if(w.sdCount==w.sdCollected){
-							int rank=0;
 							// currentLevelNumber is 1-based while the tables are 0-based, so level
 							// 1 uses row 0.
-							rank=newTime(w.levelTimer.ElapsedMilliseconds,w.gameState.levelTimes,w.currentLevelNumber-1);
+							int rank=newTime(w.levelTimer.ElapsedMilliseconds,w.gameState.levelTimes,w.currentLevelNumber-1);
 							// Rank 0 means a new fastest time, which is what marks par as beaten.
 							if(rank==0){
 								w.gameState.levelData[w.currentLevelNumber-1,GameState.HAS_BEAT_PAR]=true;

@@ -23,9 +23,7 @@ namespace PlatformerPrototype
 		static float approach (float lfrom, float lto)
 		{
 			// Moves a quarter of the gap each tick. Example: a gap of 40 gives a step of 10.
-			float retVal = lfrom - lto;
-			retVal /= 4f;
-			return retVal;
+			return (lfrom - lto) / 4f;
 		}
 
 		public void Perform (Entity e, World w, List<Behaviour> lbr, List<Entity> ler)

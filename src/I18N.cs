@@ -72,8 +72,7 @@ namespace PlatformerPrototype
 			for(int i=0;i<strings.Length;i++){
 				// A literal backslash-n in the file becomes a real line break, which
 				// FaceAppearBehaviour later splits on.
-				string s=strings[i];s=s.Replace("\\n","\n");
-				strings[i]=s;
+				strings[i]=strings[i].Replace("\\n","\n");
 			}
 		}
 		/// <summary>

@@ -117,10 +117,10 @@ namespace PlatformerPrototype
 				// failing that check still advances it.
 				high[send_id] = count;
 				
-				float ghost_x = (float)br.ReadSingle();
-				float ghost_y = (float)br.ReadSingle();
-				float ghost_dx = (float)br.ReadSingle();
-				float ghost_dy = (float)br.ReadSingle();
+				float ghost_x = br.ReadSingle();
+				float ghost_y = br.ReadSingle();
+				float ghost_dx = br.ReadSingle();
+				float ghost_dy = br.ReadSingle();
 				
 				magic = br.ReadUInt32(); //MAGIC2
 				

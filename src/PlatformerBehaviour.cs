@@ -111,7 +111,7 @@ namespace PlatformerPrototype
 				// tangent.
 				if (cd.Length () > leng) {
 					// set the velocty to go tangent
-					Sce.PlayStation.Core.Vector2 posh = (cd.Normalize () * (float)leng) + cf;
+					Sce.PlayStation.Core.Vector2 posh = (cd.Normalize () * leng) + cf;
 					e.x = posh.X;
 					e.y = posh.Y;
 

@@ -20,12 +20,6 @@ namespace PlatformerPrototype
 		#region Behaviour implementation
 		public void Perform (Entity e, World wo, List<Behaviour> lbr, List<Entity> ler)
 		{
-		
-			int xoffset = wo.xoffset;
-			int yoffset = wo.yoffset;
-			int screenWidth = AppMain.offscreenWidth;
-			int screenHeight = AppMain.offscreenHeight;
-		
 			// Caps spawning: once the world holds 100 guys, the counter stops advancing until some
 			// are removed.
 			if (wo.guys.Count < 100){		

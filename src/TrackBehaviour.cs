@@ -34,9 +34,7 @@ namespace PlatformerPrototype
 		static float approach (float lfrom, float lto)
 		{
 			// Closes a fifth of the gap each tick.
-			float retVal = lfrom - lto;
-			retVal /= 5f;
-			return retVal;
+			return (lfrom - lto) / 5f;
 		}
 
 		public void Perform (Entity e, World w, List<Behaviour> lbr, List<Entity> ler)

@@ -194,8 +194,6 @@ namespace PlatformerPrototype {
             guys.AddRange(toBeAddedToGuys);
             inert.AddRange(toBeAddedToInert);
             bullets.AddRange(toBeAddedToBullets);
-            var st = new Stopwatch();
-            st.Start();
 
             // Cleared only after the merge, so nothing spawned this frame is lost.
             toBeAddedToGuys.Clear();
@@ -255,10 +253,9 @@ namespace PlatformerPrototype {
 				// or digit is removed. For example "ab-12 c" turns into "ab12c".
 				lastRandomString = typref.Text.Substring(0, Math.Min(typref.Text.Length, 32));
 				string builder = "";
-				var cs = lastRandomString.ToCharArray();
 				for (int i = 0; i < lastRandomString.Length; i++) {
-					if (char.IsLetterOrDigit(cs[i]))
-						builder += cs[i];
+					if (char.IsLetterOrDigit(lastRandomString[i]))
+						builder += lastRandomString[i];
 				}
 				lastRandomString = builder;
 				// The seed is the string's hash code, so the same text gives the same stage only
@@ -417,8 +414,7 @@ namespace PlatformerPrototype {
             smoke.yv = ((float)r.NextDouble() * 3);
             smoke.tiley = r.Next(64);
             smoke.tilex = r.Next(64);
-            var vb = new VeclocityBehaviour(false, true);
-            smoke.addBehaviour(vb);
+            smoke.addBehaviour(new VeclocityBehaviour(false, true));
             smoke.addBehaviour(new DriftBehaviour(true));
             smoke.addRenderer(new SmallSpriteRenderer());
             smoke.addBehaviour(new TimeOutBehvaiour(300));
@@ -751,7 +747,7 @@ namespace PlatformerPrototype {
                 var bullet = new Entity(8, 8);
                 bullet.x = shooter.x;
                 bullet.y = shooter.y;
-				float angle = (float)Math.PI * 2 * i / (float)sets;
+				float angle = (float)Math.PI * 2 * i / sets;
                 bullet.xv = (float)Math.Sin(angle)* 8;
                 bullet.yv = (float)Math.Cos(angle) * 8;
                 bullet.tiley = 5;
@@ -780,7 +776,7 @@ namespace PlatformerPrototype {
                 var bullet = new Entity(8, 8);
                 bullet.x = shooter.x;
                 bullet.y = shooter.y;
-                float angle = (float)Math.PI * 2 * i / (float)sets;
+                float angle = (float)Math.PI * 2 * i / sets;
                 bullet.xv = (float)Math.Sin(angle) * 8;
                 bullet.yv = (float)Math.Cos(angle) * 8;
                 bullet.tiley = 5;
@@ -1073,8 +1069,7 @@ namespace PlatformerPrototype {
             // The bubble has zero width and a height of 64.
             var face = new Entity(0, 64);
             face.addRenderer(new AnimatedSpriteRenderer());
-            var track = new TrackBehaviour(player, -1);
-            face.addBehaviour(track);
+            face.addBehaviour(new TrackBehaviour(player, -1));
 			face.addBehaviour(new FaceAppearBehaviour(holdPlayer));
             face.x = player.x;
             face.y = player.y;
