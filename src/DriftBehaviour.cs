@@ -19,11 +19,11 @@ namespace PlatformerPrototype
 		{
 			// Both offsets come from the same phase, so the entity traces a loop; the facing
 			// follows the sign of the horizontal step.
-			int cy = (int)(Math.Sin ((e.foffset + w.floater / 5f)) * 4f);
-			e.x += cy;
+			int dx = (int)(Math.Sin ((e.foffset + w.floater / 5f)) * 4f);
+			e.x += dx;
 			e.y += (int)(Math.Cos ((e.foffset + w.floater / 5f)) * 2f);
 			if (flip)
-				e.faceLeft = cy < 0;
+				e.faceLeft = dx < 0;
 		}
 	}
 }

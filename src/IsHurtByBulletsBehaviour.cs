@@ -43,14 +43,14 @@ namespace PlatformerPrototype
 
 			// Hit bullets are gathered and removed after the loop, since w.bullets cannot change
 			// during foreach.
-			List<Entity> rematch = new List<Entity>();
+			List<Entity> hitBullets = new List<Entity>();
 
 			foreach (Entity c in w.bullets) {
 				if (c.instersects (e)) {
 					w.thunder += 5;
 					w.hurtFlash (e);
 					e.hc = 4;
-					rematch.Add (c);
+					hitBullets.Add (c);
 					e.health -= c.dammage;
 
 					// Knockback only affects moving enemies.
@@ -85,7 +85,7 @@ namespace PlatformerPrototype
 					}
 				}
 			}
-			foreach (Entity lc in rematch) {
+			foreach (Entity lc in hitBullets) {
 				w.bullets.Remove (lc);
 			}
 		}

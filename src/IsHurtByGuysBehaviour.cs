@@ -14,8 +14,8 @@ namespace PlatformerPrototype
 	/// </summary>
 	public class IsHurtByGuysBehaviour : Behaviour
 	{
-		const int adc = 30;
-		int deathCount = adc;
+		const int deathDelay = 30;
+		int deathCount = deathDelay;
 		bool dead = false;
 
 		public IsHurtByGuysBehaviour () :
@@ -39,13 +39,13 @@ namespace PlatformerPrototype
 						e.invunerable = 50;
 						e.xv = 0;
 						e.yv = 0;
-						deathCount = adc;
+						deathCount = deathDelay;
 					} else {
 						// Lives were already spent on death, so zero here means game over.
 						if (w.gameState.lives <= 0) {
 							dead = false;
 							e.collected = false;
-							deathCount = adc;
+							deathCount = deathDelay;
 							AppMain.gameOverMenu (w, AppMain.layout);
 						} else {
 							e.x = w.startx;
@@ -56,7 +56,7 @@ namespace PlatformerPrototype
 							e.invunerable = 50;
 							e.xv = 0;
 							e.yv = 0;
-							deathCount = adc;
+							deathCount = deathDelay;
 						}
 					}
 				}

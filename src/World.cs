@@ -207,8 +207,8 @@ namespace PlatformerPrototype {
 		/// values load a numbered stage file.
 		/// </summary>
 		public void loadLevel(int level) {
-			// v keeps the stored seed unless a new one is typed below.
-			var v = lastRandom;
+			// The stored seed is kept unless a new one is typed below.
+			var seed = lastRandom;
 			// 23 turns into stage select and toggles the face value between 0 and 1, picking the
 			// model loaded for it.
 			if (level == 23) {
@@ -227,17 +227,17 @@ namespace PlatformerPrototype {
 			// Asks for a seed only when none is stored yet. The default text is 8 random capital
 			// letters, A..Z, from r.Next(26) + 65.
 			if ((level == 21 || level == 22) && (lastRandom == -1)) {
-				string ss = "";
+				string offered = "";
 				for (int i = 0; i < 8; i++) {
-					ss += (char) (r.Next(26) + 65);
+					offered += (char) (r.Next(26) + 65);
 				}
-				TextInputDialog typref = new TextInputDialog();
-				typref.Text = ss;
-				typref.Mode = TextInputMode.Url;
-				typref.Open();
+				TextInputDialog dialog = new TextInputDialog();
+				dialog.Text = offered;
+				dialog.Mode = TextInputMode.Url;
+				dialog.Open();
 				// Modal loop: keep pumping events and drawing frames until the dialog closes, or
 				// the screen stops updating while it is open.
-				while (typref.State != CommonDialogState.Finished) {
+				while (dialog.State != CommonDialogState.Finished) {
 					SystemEvents.CheckEvents();
 					Director.Instance.Update();
 					Director.Instance.Render();
@@ -246,12 +246,12 @@ namespace PlatformerPrototype {
 				}
 				// If the player cancels, return before anything changes: the current stage, music
 				// and lastRandom stay as they were.
-				if (typref.Result != CommonDialogResult.OK) {
+				if (dialog.Result != CommonDialogResult.OK) {
 					return;
 				}
 				// Input is cut to at most 32 characters, then every character that is not a letter
 				// or digit is removed. For example "ab-12 c" turns into "ab12c".
-				lastRandomString = typref.Text.Substring(0, Math.Min(typref.Text.Length, 32));
+				lastRandomString = dialog.Text.Substring(0, Math.Min(dialog.Text.Length, 32));
 				string builder = "";
 				for (int i = 0; i < lastRandomString.Length; i++) {
 					if (char.IsLetterOrDigit(lastRandomString[i]))
@@ -261,8 +261,8 @@ namespace PlatformerPrototype {
 				// The seed is the string's hash code, so the same text gives the same stage only
 				// as long as GetHashCode gives the same value for it. An empty string after
 				// filtering is still accepted.
-				v = lastRandomString.GetHashCode();
-				lastRandom = v;
+				seed = lastRandomString.GetHashCode();
+				lastRandom = seed;
 			}
             floater = 0;
             boss = null;
@@ -289,7 +289,7 @@ namespace PlatformerPrototype {
                 // All randomness for this stage comes from this seeded Random, in a fixed order of
                 // calls, so the same seed gives the same layout. Adding or reordering random.Next
                 // calls changes every stage made from an existing seed.
-                var random = new Random(v);
+                var random = new Random(seed);
                 // drawBuilding is called between slow steps so the loading screen keeps drawing.
                 AppMain.drawBuilding(this);
                 AppMain.saveState(gameState);
@@ -320,7 +320,7 @@ namespace PlatformerPrototype {
                 AppMain.bgmPlayer.Play();
 
             } else if (level == 22) {
-				var random = new Random(v);
+				var random = new Random(seed);
 				AppMain.drawBuilding(this);
 				AppMain.saveState(gameState);
 				AppMain.bgm = new Sce.PlayStation.Core.Audio.Bgm("Application/resources/sounds/bgm01.mp3");
@@ -526,20 +526,20 @@ namespace PlatformerPrototype {
         /// added straight to collectables.
         /// </summary>
         public void crackedHeart(Entity player) {
-            var gun = new Entity(32, 32);
-            gun.x = player.x - 16;
-            gun.y = player.y;
-            gun.xv = ((float)r.NextDouble() * 8) - ((float)r.NextDouble() * 8);
-            gun.yv = -8;
-            gun.tiley = 2;
-            gun.tilex = 8;
-            gun.frameMax = 1;
-            gun.invunerable = 30;
-            gun.collectValue = CollectsBehaviour.COLLECT_CRACKED_HEART;
-            gun.addBehaviour(new BounceBehaviour(32));
-            gun.addRenderer(new AnimatedSpriteRenderer());
-            gun.addBehaviour(new TimeOutBehvaiour(300));
-            collectables.Add(gun);
+            var heart = new Entity(32, 32);
+            heart.x = player.x - 16;
+            heart.y = player.y;
+            heart.xv = ((float)r.NextDouble() * 8) - ((float)r.NextDouble() * 8);
+            heart.yv = -8;
+            heart.tiley = 2;
+            heart.tilex = 8;
+            heart.frameMax = 1;
+            heart.invunerable = 30;
+            heart.collectValue = CollectsBehaviour.COLLECT_CRACKED_HEART;
+            heart.addBehaviour(new BounceBehaviour(32));
+            heart.addRenderer(new AnimatedSpriteRenderer());
+            heart.addBehaviour(new TimeOutBehvaiour(300));
+            collectables.Add(heart);
         }
         /// <summary>
         /// Collectable with collectValue 6, added straight to collectables like crackedHeart.
@@ -653,11 +653,11 @@ namespace PlatformerPrototype {
             bullet.addBehaviour(new VeclocityBehaviour(false, boss == null));
             bullet.addBehaviour(new DiesOnGroundBehaviour());
             bullet.addBehaviour(new SparkleBehaviour(2, 0));
-	                var r = new     AnimatedSpriteRenderer();
-                r.render_h = 32;
-                r.render_w = 32;
-                r.useRenderWidth = true;
-            bullet.addRenderer(r);
+	                var renderer = new     AnimatedSpriteRenderer();
+                renderer.render_h = 32;
+                renderer.render_w = 32;
+                renderer.useRenderWidth = true;
+            bullet.addRenderer(renderer);
             bullet.addBehaviour(new TimeOutBehvaiour(120));
             toBeAddedToGuys.Add(bullet);
         }
@@ -756,11 +756,11 @@ namespace PlatformerPrototype {
                 bullet.addBehaviour(new VeclocityBehaviour(false, false));
                 bullet.addBehaviour(new DiesOnGroundBehaviour());
                 bullet.addBehaviour(new SparkleBehaviour(2, 0));
-                var r = new     AnimatedSpriteRenderer();
-                r.render_h = 32;
-                r.render_w = 32;
-                r.useRenderWidth = true;
-                bullet.addRenderer(r);
+                var renderer = new     AnimatedSpriteRenderer();
+                renderer.render_h = 32;
+                renderer.render_w = 32;
+                renderer.useRenderWidth = true;
+                bullet.addRenderer(renderer);
                 bullet.addBehaviour(new TimeOutBehvaiour(120));
                 toBeAddedToGuys.Add(bullet);
             }
@@ -932,11 +932,11 @@ namespace PlatformerPrototype {
             var guy = new Entity(8, 8);
             guy.x = spawner.x;
             guy.y = spawner.y;
-            var r = new AnimatedSpriteRenderer();
-            r.useRenderWidth = true;
-            r.render_h = 32;
-            r.render_w = 32;
-            guy.addRenderer(r);
+            var renderer = new AnimatedSpriteRenderer();
+            renderer.useRenderWidth = true;
+            renderer.render_h = 32;
+            renderer.render_w = 32;
+            guy.addRenderer(renderer);
             // This frameMax is overwritten to 2 a few lines below.
             guy.frameMax = 1;
             guy.tiley = 20;
@@ -969,46 +969,46 @@ namespace PlatformerPrototype {
 		/// Door at the level end that loads stage select (-1).
 		/// </summary>
 		public void exitDoor() {
-			var red = new Entity(64, 64);
-			red.x = endx;
-			red.y = endy - 16;
-			red.tiley = 3;
-			red.tilex = 4;
-			red.frameMax = 2;
-			red.addBehaviour(new LoadsLevelBehaviour(-1));
-			red.addRenderer(new AnimatedSpriteRenderer());
-			toBeAddedToInert.Add(red);
+			var door = new Entity(64, 64);
+			door.x = endx;
+			door.y = endy - 16;
+			door.tiley = 3;
+			door.tilex = 4;
+			door.frameMax = 2;
+			door.addBehaviour(new LoadsLevelBehaviour(-1));
+			door.addRenderer(new AnimatedSpriteRenderer());
+			toBeAddedToInert.Add(door);
 		}
 		public void levelCompleted(Entity door) {
-            var red = new Entity(32, 32);
-            red.x = door.x ;
-            red.y = door.y - 32-16;
-            red.tiley = 3;
-            red.tilex = 11;
-            red.frameMax = 1;
-            red.faceLeft = true;
-            red.addRenderer(new AnimatedSpriteRenderer());
-            toBeAddedToInert.Add(red);
+            var badge = new Entity(32, 32);
+            badge.x = door.x ;
+            badge.y = door.y - 32-16;
+            badge.tiley = 3;
+            badge.tilex = 11;
+            badge.frameMax = 1;
+            badge.faceLeft = true;
+            badge.addRenderer(new AnimatedSpriteRenderer());
+            toBeAddedToInert.Add(badge);
         }
         public void baloonCompleted(Entity door) {
-            var red = new Entity(32, 32);
-            red.x = door.x - 32 - 16;
-            red.y = door.y ;
-            red.tiley = 5;
-            red.tilex = 8;
-            red.frameMax = 1;
-            red.addRenderer(new AnimatedSpriteRenderer());
-            toBeAddedToInert.Add(red);
+            var badge = new Entity(32, 32);
+            badge.x = door.x - 32 - 16;
+            badge.y = door.y ;
+            badge.tiley = 5;
+            badge.tilex = 8;
+            badge.frameMax = 1;
+            badge.addRenderer(new AnimatedSpriteRenderer());
+            toBeAddedToInert.Add(badge);
         }
         public void parCompleted(Entity door) {
-            var red = new Entity(32, 32);
-            red.x = door.x + 32 + 16;
-            red.y = door.y;
-            red.tiley = 5;
-            red.tilex = 11;
-            red.frameMax = 1;
-            red.addRenderer(new AnimatedSpriteRenderer());
-            toBeAddedToInert.Add(red);
+            var badge = new Entity(32, 32);
+            badge.x = door.x + 32 + 16;
+            badge.y = door.y;
+            badge.tiley = 5;
+            badge.tilex = 11;
+            badge.frameMax = 1;
+            badge.addRenderer(new AnimatedSpriteRenderer());
+            toBeAddedToInert.Add(badge);
         }
 
         public void lickspittle(Entity e) {
